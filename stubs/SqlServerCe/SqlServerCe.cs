@@ -97,7 +97,9 @@ namespace System.Data.SqlServerCe
         protected override void ApplyParameterInfo(DbParameter parameter, DataRow row,
                                                    StatementType statementType, bool whereClause)
         {
-            // SQLite takes the type from the value, so a parameter needs nothing more.
+            // SQLite takes the type from the value. The builder sets Size to 0, which would cut
+            // text and blobs to nothing, so the whole value is sent.
+            parameter.Size = -1;
         }
 
         protected override string GetParameterName(int parameterOrdinal)
