@@ -755,7 +755,7 @@ namespace fenviVo
             zalleriaTipData.Max = Convert.ToString(rwData["Max"]);
             zalleriaTipData.Min = Convert.ToString(rwData["Min"]);
             zalleriaTipData.Entry = Convert.ToString(rwData["Entry"]);
-            zalleriaTipData.DefaultValue = Convert.ToString(rwData["Default"]);
+            zalleriaTipData.DefaultValue = Convert.ToString(rwData["DefaultValue"]);
             zalleriaTipData.PolicyKey = Convert.ToBoolean(rwData["PolicyKey"]);
 
             DataRow[] rwTipRegData;
@@ -847,7 +847,7 @@ namespace fenviVo
                     zalleriaTip.Change = Convert.ToBoolean(rwTipps["Change"]);
                     
                     // Betriebssysteme laden
-                    for (int i = 0; i < zalleriaTip.Systeme.MaxBS; i++)
+                    for (int i = 1; i < zalleriaTip.Systeme.MaxBS; i++)
                     {
                         zalleriaTip.Systeme.ISSuitable(i, Convert.ToBoolean(rwTipps[zalleriaTip.Systeme.DBColumnName(i)]));
                     }
