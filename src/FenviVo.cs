@@ -103,6 +103,8 @@ namespace fenviVo
             string dbFileName;
             string sslSource;
             SqlCeCommand sqlCommand = null;
+            SqlCeConnection sslconn = null;
+            OleDbConnection mdbconn = null;
             DataSet dtset = new DataSet();
             DataSet srcDs = new DataSet();
 
@@ -112,109 +114,125 @@ namespace fenviVo
             dbFileName = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\ZALLERIADaten.sdf";
             if (!File.Exists(dbFileName))
             {
-                sslSource = string.Format("DataSource=\"{0}\";", dbFileName);
+                try
+                {
+                    sslSource = string.Format("DataSource=\"{0}\";", dbFileName);
 
-                //Datenbank und Tabelle erstellen
-                SqlCeEngine engine = new SqlCeEngine(sslSource);
-                engine.CreateDatabase();
+                    //Datenbank und Tabelle erstellen
+                    SqlCeEngine engine = new SqlCeEngine(sslSource);
+                    engine.CreateDatabase();
 
 
-                #region Tabellenerstellung
+                    #region Tabellenerstellung
 
-                sslSource = string.Format("DataSource=\"{0}\";", dbFileName);
-                SqlCeConnection sslconn = new SqlCeConnection(sslSource);
-                sslconn.Open();
-                sqlCommand = sslconn.CreateCommand();
+                    sslSource = string.Format("DataSource=\"{0}\";", dbFileName);
+                    sslconn = new SqlCeConnection(sslSource);
+                    sslconn.Open();
+                    sqlCommand = sslconn.CreateCommand();
 
-                //Tabelle RSWDBInfo erstellen
-                sqlCommand.CommandText = "CREATE TABLE RSWDBInfo" +
-                                            "(RSWDBVersion nvarchar(6) , RSWDBDate datetime, ZALLERIAMinBuild nchar(3))";
-                sqlCommand.ExecuteNonQuery();
-                //ZALLERIADatenbank-Info einfügen
-                sqlCommand.CommandText = "INSERT INTO RSWDBInfo" +
-                                            "(RSWDBVersion, RSWDBDate, ZALLERIAMinBuild)" +
-                                            " VALUES " +
-                                            "('2.0.0','2008.07.09','50')";
-                sqlCommand.ExecuteNonQuery();
+                    //Tabelle RSWDBInfo erstellen
+                    sqlCommand.CommandText = "CREATE TABLE RSWDBInfo" +
+                                                "(RSWDBVersion nvarchar(6) , RSWDBDate datetime, ZALLERIAMinBuild nchar(3))";
+                    sqlCommand.ExecuteNonQuery();
+                    //ZALLERIADatenbank-Info einfügen
+                    sqlCommand.CommandText = "INSERT INTO RSWDBInfo" +
+                                                "(RSWDBVersion, RSWDBDate, ZALLERIAMinBuild)" +
+                                                " VALUES " +
+                                                "('2.0.0','2008.07.09','50')";
+                    sqlCommand.ExecuteNonQuery();
 
-                //Tabelle für die Gruppennamen anlegen
-                sqlCommand.CommandText = "CREATE TABLE GroupName_NET" +
-                                            "(GroupName nvarchar(50), GroupID int PRIMARY KEY, " +
-                                            "RootID tinyint, SortOrder int, Beschreibung nvarchar(200))";
-                sqlCommand.ExecuteNonQuery();
+                    //Tabelle für die Gruppennamen anlegen
+                    sqlCommand.CommandText = "CREATE TABLE GroupName_NET" +
+                                                "(GroupName nvarchar(50), GroupID int PRIMARY KEY, " +
+                                                "RootID tinyint, SortOrder int, Beschreibung nvarchar(200))";
+                    sqlCommand.ExecuteNonQuery();
 
-                //Tabelle für die Tipps anlegen
-                sqlCommand.CommandText = "CREATE TABLE Tip" +
-                                    "(TipID int PRIMARY KEY, ContextNumber integer, ValueTypCeck bit, " +
-                                        "Icon tinyint, BS_95 bit, BS_98 bit, BS_ME bit, BS_NT bit, " +
-                                        "BS_2000 bit, Version nvarchar(10), Reboot tinyint, BS_XP bit, " +
-                                        "ADM bit, INI bit, BS_2003 bit, CheckVersion bit, " +
-                                        "ReplaceVersion nvarchar(100), Change bit, BS_Vista bit, " +
-                                        "BS_2008 bit, BS_7 bit, BS_8 bit)";
-                sqlCommand.ExecuteNonQuery();
+                    //Tabelle für die Tipps anlegen
+                    sqlCommand.CommandText = "CREATE TABLE Tip" +
+                                        "(TipID int PRIMARY KEY, ContextNumber integer, ValueTypCeck bit, " +
+                                            "Icon tinyint, BS_95 bit, BS_98 bit, BS_ME bit, BS_NT bit, " +
+                                            "BS_2000 bit, Version nvarchar(10), Reboot tinyint, BS_XP bit, " +
+                                            "ADM bit, INI bit, BS_2003 bit, CheckVersion bit, " +
+                                            "ReplaceVersion nvarchar(100), Change bit, BS_Vista bit, " +
+                                            "BS_2008 bit, BS_7 bit, BS_8 bit)";
+                    sqlCommand.ExecuteNonQuery();
 
-                //Tabelle für die Tipptexte anlegen
-                sqlCommand.CommandText = "CREATE TABLE Tip_0407" +
-                                    "(TipID_fk int PRIMARY KEY, Header nvarchar(200), " +
-                                        "Description ntext, Version_Description nvarchar(200))";
-                sqlCommand.ExecuteNonQuery();
+                    //Tabelle für die Tipptexte anlegen
+                    sqlCommand.CommandText = "CREATE TABLE Tip_0407" +
+                                        "(TipID_fk int PRIMARY KEY, Header nvarchar(200), " +
+                                            "Description ntext, Version_Description nvarchar(200))";
+                    sqlCommand.ExecuteNonQuery();
 
-                //Tabelle für die Reg-Einträge
-                sqlCommand.CommandText = "CREATE TABLE TipRegData" +
-                                    "(TipRegData_ID int PRIMARY KEY, TipID_fk int, " +
-                                        "RootKey nvarchar(4), MacAndUser bit, Pfad nvarchar(255), " +
-                                        "ValueName nvarchar(150), ValueTyp tinyint, InputTyp tinyint, " +
-                                        "Max nvarchar(200), Min nvarchar(200), Entry ntext, " +
-                                        "DefaultValue nvarchar(200), PolicyKey bit)";
-                sqlCommand.ExecuteNonQuery();
+                    //Tabelle für die Reg-Einträge
+                    sqlCommand.CommandText = "CREATE TABLE TipRegData" +
+                                        "(TipRegData_ID int PRIMARY KEY, TipID_fk int, " +
+                                            "RootKey nvarchar(4), MacAndUser bit, Pfad nvarchar(255), " +
+                                            "ValueName nvarchar(150), ValueTyp tinyint, InputTyp tinyint, " +
+                                            "Max nvarchar(200), Min nvarchar(200), Entry ntext, " +
+                                            "DefaultValue nvarchar(200), PolicyKey bit)";
+                    sqlCommand.ExecuteNonQuery();
 
-                //Tabelle für Reg-Eintrage in die Sprache
-                sqlCommand.CommandText = "CREATE TABLE TipRegData_0407" +
-                                    "(TipRegData_ID_fk int, Show_Entry ntext, Show_ValueName nvarchar(200))";
-                sqlCommand.ExecuteNonQuery();
+                    //Tabelle für Reg-Eintrage in die Sprache
+                    sqlCommand.CommandText = "CREATE TABLE TipRegData_0407" +
+                                        "(TipRegData_ID_fk int, Show_Entry ntext, Show_ValueName nvarchar(200))";
+                    sqlCommand.ExecuteNonQuery();
 
-                //Tabelle für die Zuordnung Tipp-Gruppe
-                sqlCommand.CommandText = "CREATE TABLE TiptoGroup" +
-                                    "(TipID_fk int, GroupID_fk int)";
-                sqlCommand.ExecuteNonQuery();
+                    //Tabelle für die Zuordnung Tipp-Gruppe
+                    sqlCommand.CommandText = "CREATE TABLE TiptoGroup" +
+                                        "(TipID_fk int, GroupID_fk int)";
+                    sqlCommand.ExecuteNonQuery();
 
-                sslconn.Close();
+                    sslconn.Close();
 
-                #endregion Tabellenerstellung
+                    #endregion Tabellenerstellung
 
-                #region Daten uebertragen
+                    #region Daten uebertragen
 
-                sslSource = string.Format("DataSource=\"{0}\";", dbFileName);
-                sslconn = new SqlCeConnection(sslSource);
-                sslconn.Open();
+                    sslSource = string.Format("DataSource=\"{0}\";", dbFileName);
+                    sslconn = new SqlCeConnection(sslSource);
+                    sslconn.Open();
 
-                //Datenbank-Verbindung herstellen
-                FenviVo mdbSource = new FenviVo(1, (System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) +
-                                        "\\ZALLERIADaten.mdb"), password);
-                OleDbConnection mdbconn = (OleDbConnection)mdbSource.DB_Connect();
+                    //Datenbank-Verbindung herstellen
+                    FenviVo mdbSource = new FenviVo(1, (System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) +
+                                            "\\ZALLERIADaten.mdb"), password);
+                    mdbconn = (OleDbConnection)mdbSource.DB_Connect();
+                    if (mdbconn == null)
+                        throw new InvalidOperationException("Die Quelldatenbank konnte nicht geöffnet werden.");
 
-                //Daten Übertragen
-                copyTable("Tip", mdbconn, sslconn, " INI=0");
+                    //Daten Übertragen
+                    copyTable("Tip", mdbconn, sslconn, " INI=0");
 
-                copyTable("Tip_0407", mdbconn, 
-                            sslconn,
-                            " TipID_fk in (select TipID from Tip where INI=0)");
+                    copyTable("Tip_0407", mdbconn, 
+                                sslconn,
+                                " TipID_fk in (select TipID from Tip where INI=0)");
 
-                copyTable("TipRegData", mdbconn, 
-                            sslconn, "");
+                    copyTable("TipRegData", mdbconn, 
+                                sslconn, "");
 
-                copyTable("GroupName_NET", mdbconn, 
-                            sslconn, "");
+                    copyTable("GroupName_NET", mdbconn, 
+                                sslconn, "");
 
-                copyTable("TipRegData_0407", mdbconn, 
-                            sslconn, "");
+                    copyTable("TipRegData_0407", mdbconn, 
+                                sslconn, "");
 
-                copyTable("TiptoGroup", mdbconn, 
-                            sslconn, "");
+                    copyTable("TiptoGroup", mdbconn, 
+                                sslconn, "");
 
-                sslconn.Close();
-                mdbconn.Close();
-                #endregion Daten Uebertragen
+                    sslconn.Close();
+                    mdbconn.Close();
+                    #endregion Daten Uebertragen
+                }
+                catch
+                {
+                    // A failed conversion closes its connections and deletes the half-built file,
+                    // so that a later call converts again.
+                    if (sslconn != null)
+                        sslconn.Close();
+                    if (mdbconn != null)
+                        mdbconn.Close();
+                    File.Delete(dbFileName);
+                    throw;
+                }
             }
         }
 
@@ -359,6 +377,10 @@ namespace fenviVo
                         catch (Exception ex)
                         {
                             HandleException("Fehler beim konvertieren der Datenbank", ex);
+                        }
+                        finally
+                        {
+                            mdbconn.Close();
                         }
                     }
                 }

@@ -153,6 +153,15 @@ namespace fenviVo.Tests
         }
 
         [Fact]
+        public void CopyDatabaseLeavesNoHalfBuiltFileWhenTheAccessFileCannotBeOpened()
+        {
+            string sdf = Path.Combine(Path.GetDirectoryName(typeof(FenviVo).Assembly.Location), "ZALLERIADaten.sdf");
+            Exception error = Record.Exception(() => fenvi.CopyDatabase(""));
+            Assert.NotNull(error);
+            Assert.False(File.Exists(sdf));
+        }
+
+        [Fact]
         public void GetDataReturnsTheRowsOfASelect()
         {
             fenvi.DB_Connect();

@@ -22,6 +22,7 @@ namespace System.Data.SqlServerCe
         {
             SqliteConnectionStringBuilder builder = new SqliteConnectionStringBuilder(connectionString);
             builder.Mode = SqliteOpenMode.ReadWriteCreate;
+            builder.DataSource = builder.DataSource.Replace('\\', IO.Path.DirectorySeparatorChar);
             using (SqliteConnection connection = new SqliteConnection(builder.ToString()))
             {
                 connection.Open();
@@ -41,8 +42,9 @@ namespace System.Data.SqlServerCe
         }
 
         /// <summary>
-        /// Takes the form DataSource="file";. As in SQL Server Compact, Open fails with a
-        /// DbException where the file does not exist; only SqlCeEngine creates it.
+        /// Takes the form DataSource="file";, where a Windows path's backslashes stand for this
+        /// system's separator. As in SQL Server Compact, Open fails with a DbException where the
+        /// file does not exist; only SqlCeEngine creates it.
         /// </summary>
         public override string ConnectionString
         {
@@ -51,6 +53,7 @@ namespace System.Data.SqlServerCe
             {
                 SqliteConnectionStringBuilder builder = new SqliteConnectionStringBuilder(value);
                 builder.Mode = SqliteOpenMode.ReadWrite;
+                builder.DataSource = builder.DataSource.Replace('\\', IO.Path.DirectorySeparatorChar);
                 base.ConnectionString = builder.ToString();
             }
         }
